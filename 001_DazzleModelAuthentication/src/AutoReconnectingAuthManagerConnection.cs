@@ -5,6 +5,7 @@ using Obrotro.DeliveryServices.Clients.AuthManager;
 using Dazzle.DB;
 using Microsoft.Win32;
 using IDisposable = System.IDisposable;
+using AuthManagerFailureReason = Obrotro.DeliveryServices.Clients.AuthManager.ConnectionResult;
 
 namespace Dazzle.Model.Authentication
 {

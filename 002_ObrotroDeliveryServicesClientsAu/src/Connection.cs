@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 using ObrotroAuthManagerSDK;
 using Obrotro.DeliveryServices.Clients.AuthManager.SdkInternal;
@@ -20,6 +21,125 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
         /// </summary>
         private unsafe IConnection* m_pAuthManager;
         private unsafe IStatusChangeCallback* m_pCallBack;
+
+        /// <summary>
+        /// Kept referenced while its function pointer is registered with the native connection.
+        /// </summary>
+        private StatusChangeDelegate m_StatusChangeDelegate;
+
+        internal unsafe Connection(IConnection* pAuthManager)
+        {
+            m_pAuthManager = pAuthManager;
+            m_StatusChangeDelegate = new StatusChangeDelegate(StatusChanged);
+            m_pCallBack = IStatusChangeCallback.Create(Marshal.GetFunctionPointerForDelegate(m_StatusChangeDelegate));
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->SetStatusCallback(m_pCallBack));
+        }
+
+        private void StatusChanged(UInt32 status, int windowHandle)
+        {
+            UIStatusChangeDelegate handler = OnStatusChanged;
+            if (handler != null)
+            {
+                handler(this, new UIStatusEventArgs(WindowStatusConverter.Convert((int)status), new IntPtr(windowHandle)));
+            }
+        }
+
+        /// <summary>
+        /// Forgets the credentials of every auth service.
+        /// </summary>
+        public unsafe void ClearAllCredentials()
+        {
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->ClearAllCredentials());
+        }
+
+        /// <summary>
+        /// Creates the context of a request to the service at url; Dispose it when finished.
+        /// </summary>
+        public unsafe RequestContext CreateRequestContext(string url, string displayName, AuthenticationFlags authenticationFlags)
+        {
+            IRequestContext* pAuthContext;
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->CreateRequestContext(url, displayName, (uint)authenticationFlags, out pAuthContext));
+            return new RequestContext(pAuthContext);
+        }
+
+        /// <summary>
+        /// Logs off every auth service.
+        /// </summary>
+        public unsafe void LogOff()
+        {
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->LogOff());
+        }
+
+        /// <summary>
+        /// Logs off the auth service of the URL.
+        /// </summary>
+        public unsafe void LogOffAuthService(string authTokenServiceUrl)
+        {
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->LogOffAuthService(authTokenServiceUrl));
+        }
+
+        /// <summary>
+        /// True when the auth service of the URL is in one of the LoggedOn states.
+        /// </summary>
+        public unsafe bool IsLoggedOnToAuthService(string authTokenServiceUrl)
+        {
+            int status;
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->GetLogonStatus(authTokenServiceUrl, out status));
+            LogonStatus logonStatus = LogonStatusConverter.Convert(status);
+            return logonStatus == LogonStatus.LoggedOn || logonStatus == LogonStatus.LoggedOnRouteUndecided || logonStatus == LogonStatus.LoggedOnWithoutRoute;
+        }
+
+        /// <summary>
+        /// Generates a URL that takes a browser to the service already logged on; outTrampolineUrl
+        /// is set only when a URL comes back.
+        /// </summary>
+        public unsafe AuthenticationResult GenerateTrampolineUrl(string serviceUrl, AuthenticationFlags authenticationFlags, string optionalReferenceUrl, ref string outTrampolineUrl)
+        {
+            int result;
+            string trampolineUrl;
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->GenerateTrampolineUrl(serviceUrl, (uint)authenticationFlags, optionalReferenceUrl, out result, out trampolineUrl));
+            if (trampolineUrl != null)
+            {
+                outTrampolineUrl = trampolineUrl;
+            }
+            return AuthenticationResultConverter.Convert(result);
+        }
+
+        /// <summary>
+        /// Aborts the calls of this connection that are in flight.
+        /// </summary>
+        public unsafe void CancelAllCalls()
+        {
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->CancelAllCalls());
+        }
+
+        /// <summary>
+        /// Creates an HTTP request to be sent through AuthManager.
+        /// </summary>
+        public unsafe IAMHttpRequest CreateAMHttpRequest()
+        {
+            ObrotroAuthManagerSDK.IAMHttpRequest* pHttpRequest;
+            ConnectionManager.ThrowOnFailure(m_pAuthManager->CreateAMHttpRequest(out pHttpRequest));
+            return new AMHttpRequest(pHttpRequest);
+        }
+
+        /// <summary>
+        /// Releases the native connection and then the callback, once.
+        /// </summary>
+        private unsafe void Cleanup()
+        {
+            if (m_pAuthManager != null)
+            {
+                m_pAuthManager->Release();
+                m_pAuthManager = null;
+            }
+            if (m_pCallBack != null)
+            {
+                m_pCallBack->Release();
+                m_pCallBack = null;
+                m_StatusChangeDelegate = null;
+            }
+        }
 
         // converts the ServerInfo from the AMServerInfo (native SDK) to the C# type.
         private unsafe ServerInfo ConvertToServerInfo(AMServerInfo* serverInfo)

@@ -12,7 +12,7 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
     /// Deallocate using Dispose() when finished.
     /// </summary>
     /// <remarks>This object maintains a reference to the IConnection that contains it.</remarks>
-    public partial class RequestContext : IDisposable
+    public partial class RequestContext : IAuthRequestContext
     {
         /// <summary>
         /// Native request context held by this wrapper until Cleanup releases it.
@@ -22,6 +22,18 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
         internal unsafe RequestContext(IRequestContext* pAuthContext)
         {
             m_pAuthContext = pAuthContext;
+        }
+
+        /// <summary>
+        /// Releases the native request context once.
+        /// </summary>
+        private unsafe void Cleanup()
+        {
+            if (m_pAuthContext != null)
+            {
+                m_pAuthContext->Release();
+                m_pAuthContext = null;
+            }
         }
 
         #region IDisposable Members

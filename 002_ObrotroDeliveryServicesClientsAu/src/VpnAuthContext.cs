@@ -21,6 +21,18 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
             m_pVpnAuthContext = pVpnAuthContext;
         }
 
+        /// <summary>
+        /// Releases the native VPN authorization context once.
+        /// </summary>
+        private unsafe void Cleanup()
+        {
+            if (m_pVpnAuthContext != null)
+            {
+                m_pVpnAuthContext->Release();
+                m_pVpnAuthContext = null;
+            }
+        }
+
         #region IDisposable Members
         /// <summary>
         /// Releases the native VPN authorization context held by this object.

@@ -39,6 +39,11 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager.SdkInternal
         }
 
         /// <summary>
+        /// Timeout of a new request.
+        /// </summary>
+        internal static readonly TimeSpan DefaultTimeout = TimeSpan.FromSeconds(100);
+
+        /// <summary>
         /// Disposal is detected only by the native request pointer being null.
         /// </summary>
         internal bool IsDisposed()
@@ -143,7 +148,99 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager.SdkInternal
                 m_Body = value;
             }
         }
+        public virtual List<string> Headers
+        {
+            get
+            {
+                return m_Headers;
+            }
+        }
+
+        /// <summary>
+        /// Adds the header named by the enumeration, e.g. ContentType as Content-Type.
+        /// </summary>
+        public virtual void AddHeader(HttpRequestHeader name, string value)
+        {
+            AddHeader(StringEx.HyphenateCamelCaseWords(name.ToString()), value);
+        }
+
+        /// <summary>
+        /// Adds the header as a "Name: value" line.
+        /// </summary>
+        public virtual void AddHeader(string name, string value)
+        {
+            m_Headers.Add(name + ": " + value);
+        }
+
+        /// <summary>
+        /// Sends the request through AuthManager and returns its response.
+        /// </summary>
+        public virtual IAMHttpResponse GetResponse()
+        {
+            List<string> headers = new List<string>(m_Headers);
+            if (AutomaticDecompression != DecompressionMethods.None)
+            {
+                headers.Add("Accept-Encoding: " + GetAutomaticDecompressionEncodingsString());
+            }
+
+            ObrotroAuthManagerSDK.IAMHttpResponse* pHttpResponse;
+            ObrotroAuthManagerSDK.AuthManagerException* pException;
+            int result = m_pHttpRequest->Send(Method, Uri.AbsoluteUri, ReferenceUri == null ? null : ReferenceUri.AbsoluteUri, UserAgentSuffix,
+                (uint)AuthenticationFlags, (int)Timeout.TotalMilliseconds, headers.ToArray(), Body, out pHttpResponse, out pException);
+            if (result != 0)
+            {
+                throw ConvertException(result, pException);
+            }
+
+            m_pHttpResponse = pHttpResponse;
+            return new AMHttpResponse(m_pHttpResponse, this);
+        }
         #endregion
+
+        /// <summary>
+        /// Makes the exception of a native failure, by the range of its result, and releases the native one.
+        /// </summary>
+        internal static Exception ConvertException(int result, ObrotroAuthManagerSDK.AuthManagerException* pException)
+        {
+            try
+            {
+                AuthManagerResult amResult = (AuthManagerResult)(uint)result;
+                if (amResult == AuthManagerResult.HttpServerCertificateNotTrusted)
+                {
+                    return new HttpsTrustException(amResult, ((ObrotroAuthManagerSDK.HttpException*)pException)->trustFailureFlags);
+                }
+                if (amResult >= AuthManagerResult.HttpMissingServerCertificate && amResult <= AuthManagerResult.HttpRequestFailed)
+                {
+                    return new HttpException((ObrotroAuthManagerSDK.HttpException*)pException);
+                }
+                if (amResult >= AuthManagerResult.AuthBackgroundLogonNotAllowed && amResult <= AuthManagerResult.AuthNone)
+                {
+                    return new AuthenticationException((ObrotroAuthManagerSDK.AuthenticationException*)pException);
+                }
+                return new AuthManagerException(pException);
+            }
+            finally
+            {
+                pException->Release();
+            }
+        }
+
+        /// <summary>
+        /// Releases the native response and request, and sets both pointers null.
+        /// </summary>
+        private void ReleaseNative()
+        {
+            if (m_pHttpResponse != null)
+            {
+                m_pHttpResponse->Release();
+                m_pHttpResponse = null;
+            }
+            if (m_pHttpRequest != null)
+            {
+                m_pHttpRequest->Release();
+                m_pHttpRequest = null;
+            }
+        }
 
 
         /// <summary>

@@ -44,6 +44,115 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager.SdkInternal
             m_ServerCertificate = null;
         }
 
+        #region IAMHttpResponse Members
+        public HttpStatusCode StatusCode
+        {
+            get
+            {
+                if (m_StatusCode == (HttpStatusCode)(-1))
+                {
+                    m_StatusCode = (HttpStatusCode)m_pHttpResponse->GetStatusCode();
+                }
+                return m_StatusCode;
+            }
+        }
+
+        public string ReasonPhrase
+        {
+            get
+            {
+                if (m_ReasonPhrase == null)
+                {
+                    m_ReasonPhrase = m_pHttpResponse->GetReasonPhrase();
+                }
+                return m_ReasonPhrase;
+            }
+        }
+
+        public ReadOnlyCollection<string> Headers
+        {
+            get
+            {
+                ParseHeaders();
+                return m_Headers;
+            }
+        }
+
+        public ReadOnlyCollection<string> GetHeaderValues(HttpResponseHeader header)
+        {
+            return GetHeaderValues(StringEx.HyphenateCamelCaseWords(header.ToString()));
+        }
+
+        /// <summary>
+        /// The values of every header line of that name, compared without case; empty where there is none.
+        /// </summary>
+        public ReadOnlyCollection<string> GetHeaderValues(string headerName)
+        {
+            ParseHeaders();
+            List<string> values = new List<string>();
+            foreach (string header in m_Headers)
+            {
+                int colon = header.IndexOf(':');
+                if (colon > 0 && String.Equals(header.Substring(0, colon).Trim(), headerName, StringComparison.OrdinalIgnoreCase))
+                {
+                    values.Add(header.Substring(colon + 1).Trim());
+                }
+            }
+            return values.AsReadOnly();
+        }
+
+        public X509Certificate2 ServerCertificate
+        {
+            get
+            {
+                ReadServerCertificate();
+                return m_ServerCertificate;
+            }
+        }
+
+        public X509Store ServerCertificateStore
+        {
+            get
+            {
+                ReadServerCertificate();
+                return m_ServerCertificateStore;
+            }
+        }
+
+        /// <summary>
+        /// The body, decoded as the request's AutomaticDecompression allows; made once.
+        /// </summary>
+        public Stream GetResponseBodyStream()
+        {
+            if (m_ResponseStream == null)
+            {
+                m_ResponseStream = Decompress(new AMHttpResponseDataStream(m_pHttpResponse, m_HttpRequest));
+            }
+            return m_ResponseStream;
+        }
+        #endregion
+
+        /// <summary>
+        /// Reads the certificate once; the native side hands none for plain HTTP, and no store.
+        /// </summary>
+        private void ReadServerCertificate()
+        {
+            if (!m_HaveReadServerCertificate)
+            {
+                byte[] certificate = m_pHttpResponse->GetServerCertificate();
+                if (certificate != null)
+                {
+                    m_ServerCertificate = new X509Certificate2(certificate);
+                }
+                m_HaveReadServerCertificate = true;
+            }
+        }
+
+        private void AssignHeadersFromCppResponse()
+        {
+            m_Headers = new ReadOnlyCollection<string>(m_pHttpResponse->GetHeaders());
+        }
+
         private void ParseHeaders()
         {
             if (m_Headers == null)

@@ -1,0 +1,11 @@
+using System;
+
+namespace Obrotro.DeliveryServices.Clients.AuthManager
+{
+    /// <summary>
+    /// A request context created by a connection; Dispose releases it.
+    /// </summary>
+    public interface IAuthRequestContext : IDisposable
+    {
+    }
+}
