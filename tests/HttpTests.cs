@@ -55,7 +55,8 @@ namespace Tests
             using (TestServer server = new TestServer(context =>
             {
                 seen = context.Request.HttpMethod + " " + context.Request.ContentType + " " + context.Request.Headers["X-Test"] + " "
-                    + new StreamReader(context.Request.InputStream).ReadToEnd();
+                    + new StreamReader(context.Request.InputStream).ReadToEnd() + " " + context.Request.Headers["Referer"] + " "
+                    + context.Request.UserAgent.EndsWith("Tests/1");
                 context.Response.StatusCode = 201;
                 context.Response.AddHeader("X-Reply", "two");
                 AnswerGzip(context, "created body");
@@ -64,6 +65,8 @@ namespace Tests
             using (IAMHttpRequest request = CreateRequest(connection, server.Url))
             {
                 request.Method = "POST";
+                request.ReferenceUri = new Uri("http://127.0.0.1/from");
+                request.UserAgentSuffix = "Tests/1";
                 request.AddHeader(HttpRequestHeader.ContentType, "text/plain");
                 request.AddHeader("X-Test", "one");
                 request.Body = Encoding.UTF8.GetBytes("request body");
@@ -71,7 +74,7 @@ namespace Tests
 
                 IAMHttpResponse response = request.GetResponse();
 
-                Assert.Equal("POST text/plain one request body", seen);
+                Assert.Equal("POST text/plain one request body http://127.0.0.1/from True", seen);
                 Assert.Equal(HttpStatusCode.Created, response.StatusCode);
                 Assert.Equal("Created", response.ReasonPhrase);
                 Assert.Equal(new[] { "two" }, response.GetHeaderValues("x-reply"));
