@@ -125,11 +125,11 @@ namespace ObrotroAuthManagerSDK
             }
         }
 
-        internal static string LogOn(string service)
+        internal static void LogOn(string service)
         {
             lock (s_Lock)
             {
-                return s_Sessions[service] = Guid.NewGuid().ToString("N");
+                s_Sessions[service] = Guid.NewGuid().ToString("N");
             }
         }
 
@@ -185,19 +185,18 @@ namespace ObrotroAuthManagerSDK
         /// <summary>
         /// Logs on without credentials; an interactive logon shows and hides the logon window.
         /// </summary>
-        internal string LogOn(string service, uint flags)
+        internal void LogOn(string service, uint flags)
         {
             int window = ConnectionManager.NewWindowHandle();
             if ((flags & Codes.Interactive) != 0 && m_pCallback != null)
             {
                 m_pCallback->Invoke(Codes.WindowShown, window);
             }
-            string token = ConnectionManager.LogOn(service);
+            ConnectionManager.LogOn(service);
             if ((flags & Codes.Interactive) != 0 && m_pCallback != null)
             {
                 m_pCallback->Invoke(Codes.WindowHidden, window);
             }
-            return token;
         }
 
         internal int GenerateTrampolineUrl(string serviceUrl, uint flags, string referenceUrl, out int authResult, out string trampolineUrl)
@@ -393,7 +392,6 @@ namespace ObrotroAuthManagerSDK
     {
         internal readonly HttpWebResponse m_Response;
         internal readonly byte[] m_Certificate;
-        internal readonly Exchange m_Exchange = new Exchange();
         Stream m_Body;
 
         internal ServiceResponse(HttpWebResponse response, byte[] certificate)
@@ -652,7 +650,7 @@ namespace ObrotroAuthManagerSDK
             }
             catch (Exception e)
             {
-                return This.m_Exchange.Fail(e, out exception);
+                return new Exchange().Fail(e, out exception);
             }
         }
 
