@@ -33,6 +33,16 @@ namespace Tests
             return compressed.ToArray();
         }
 
+        static byte[] Deflate(byte[] bytes)
+        {
+            MemoryStream compressed = new MemoryStream();
+            using (DeflateStream deflate = new DeflateStream(compressed, CompressionMode.Compress))
+            {
+                deflate.Write(bytes, 0, bytes.Length);
+            }
+            return compressed.ToArray();
+        }
+
         static void AnswerGzip(HttpListenerContext context, string text)
         {
             byte[] body = Gzip(text);
@@ -144,6 +154,24 @@ namespace Tests
                 MemoryStream body = new MemoryStream();
                 request.GetResponse().GetResponseBodyStream().CopyTo(body);
                 Assert.Equal(Gzip("still compressed"), body.ToArray());
+            }
+        }
+
+        [Fact]
+        public void TwoContentEncodingsAreUndoneLastFirst()
+        {
+            using (TestServer server = new TestServer(context =>
+            {
+                byte[] body = Deflate(Gzip("twice compressed"));
+                context.Response.AddHeader("Content-Encoding", "gzip, deflate");
+                context.Response.ContentLength64 = body.Length;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+            }))
+            using (IAuthManagerConnection connection = AuthManager.CreateConnection())
+            using (IAMHttpRequest request = CreateRequest(connection, server.Url))
+            {
+                request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
+                Assert.Equal("twice compressed", new StreamReader(request.GetResponse().GetResponseBodyStream()).ReadToEnd());
             }
         }
 

@@ -38,7 +38,7 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
         /// <summary>
         /// Couldn't copy HTTPS Certificate.
         /// </summary>
-        CertificateDuplicationFailed = ((uint)0xFFF2),
+        CertificateDuplicationFailed = ((uint)0xFFF1),
         /// <summary>
         /// Couldn't free the HTTPS certificate.
         /// </summary>

@@ -162,8 +162,8 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager.SdkInternal
         }
 
         /// <summary>
-        /// Lists decompressions in header order; empty when the request asked for none or there is
-        /// no Content-Encoding header.
+        /// Lists decompressions last coding first, the order that undoes them; empty when the request
+        /// asked for none or there is no Content-Encoding header.
         /// </summary>
         private List<DecompressionMethods> GetDecompressionsToApply()
         {
@@ -194,6 +194,9 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager.SdkInternal
                         encodings.Add(trimmedEncoding);
                 }
             }
+
+            // Codings are listed in the order they were applied, so they are undone from the last.
+            encodings.Reverse();
 
             foreach (string encoding in encodings)
             {
