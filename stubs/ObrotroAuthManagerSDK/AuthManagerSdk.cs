@@ -2,8 +2,8 @@
 // can be had here. It keeps the service's state (initialisation, logon per auth service) in this
 // process, sends HTTP requests for real through System.Net, and logs on without credentials when a
 // server answers 401. It offers only the members that the wrapper in
-// 002_ObrotroDeliveryServicesClientsAu calls: "native" objects are unmanaged structs that hold a
-// GCHandle to a managed object, results are AuthManagerResult numbers with 0 for OK.
+// Obrotro.DeliveryServices.Clients.AuthManager calls: "native" objects are unmanaged structs that
+// hold a GCHandle to a managed object, results are AuthManagerResult numbers with 0 for OK.
 using System;
 using System.Collections.Generic;
 using System.IO;
