@@ -33,13 +33,13 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
         /// </summary>
         public static AuthenticationResult Convert(int code)
         {
-            uint rr = (uint)AuthenticationResult.Unknown;
+            AuthenticationResult result = AuthenticationResult.Unknown;
             if (m_lookupTable.ContainsKey(code))
             {
-                rr = (uint)m_lookupTable[code];
+                result = m_lookupTable[code];
             }
 
-            return (AuthenticationResult)rr;
+            return result;
         }
 
     }

@@ -34,13 +34,13 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
         /// </summary>
         public static ConnectionResult Convert(int errorCode)
         {
-            int rr = (int)ConnectionResult.Unexpected;
+            ConnectionResult result = ConnectionResult.Unexpected;
             if (m_lookupTable.ContainsKey(errorCode))
             {
-                rr = (int)m_lookupTable[errorCode];
+                result = m_lookupTable[errorCode];
             }
 
-            return (ConnectionResult)rr;
+            return result;
         }
 
     }

@@ -27,14 +27,14 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
 
         public static LogonStatus Convert(int code)
         {
-            uint rr = (uint)LogonStatus.Unknown;
+            LogonStatus status = LogonStatus.Unknown;
             if (m_lookupTable.ContainsKey(code))
             {
-                rr = (uint)m_lookupTable[code];
+                status = m_lookupTable[code];
 
             }
 
-            return (LogonStatus)(rr);
+            return status;
         }
 
     }
