@@ -39,8 +39,7 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
         {
             // The native result is read as unsigned so it compares with the uint-based
             // AuthManagerResult.
-            uint resultCode = (uint)(ex->result);
-            AuthManagerResult amResult = ConvertResult(resultCode);
+            AuthManagerResult amResult = ConvertResult((uint)ex->result);
 
             m_Result = amResult;
             // A Description on the result takes priority over the native message text.
@@ -58,8 +57,7 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
         {
             // Same unsigned conversion as the native-exception constructor, so both paths map
             // codes the same way.
-            uint resultCode = (uint)amResult;
-            AuthManagerResult amResultConverted = ConvertResult(resultCode);
+            AuthManagerResult amResultConverted = ConvertResult((uint)amResult);
 
             m_Result = amResultConverted;
             m_Message = ConvertMessage(amResultConverted, message);

@@ -154,7 +154,7 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager
             serverInfoCopy.ServerType = (ServerType)serverType;
             // Gateway details are copied only for gateways; for other types GatewayInfo stays
             // null.
-            if (Convert.ToUInt32(ServerType.Gateway).Equals(serverType))
+            if (serverType == (uint)ServerType.Gateway)
             {
                 gatewayInfo = new GatewayInfo();
                 serverInfoCopy.GatewayInfo = gatewayInfo;

@@ -30,7 +30,7 @@ namespace Obrotro.DeliveryServices.Clients.AuthManager.SdkInternal
         internal AMHttpRequest(ObrotroAuthManagerSDK.IAMHttpRequest* pHttpRequest)
         {
             m_pHttpRequest = pHttpRequest;
-            m_pHttpResponse = (ObrotroAuthManagerSDK.IAMHttpResponse*)0;
+            m_pHttpResponse = null;
             m_Headers = new List<string>();
             // Requests default to GET so a caller that only sets Uri still gets a valid method.
             Method = "GET";
