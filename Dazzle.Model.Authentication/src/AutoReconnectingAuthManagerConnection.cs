@@ -4,7 +4,6 @@ using System.Threading;
 using Obrotro.DeliveryServices.Clients.AuthManager;
 using Dazzle.DB;
 using Microsoft.Win32;
-using IDisposable = System.IDisposable;
 using AuthManagerFailureReason = Obrotro.DeliveryServices.Clients.AuthManager.ConnectionResult;
 
 namespace Dazzle.Model.Authentication
@@ -59,8 +58,8 @@ namespace Dazzle.Model.Authentication
         /// </summary>
         static IAuthManagerConnection CreateTracedAuthManagerConnection()
         {
-            string strValue = null;
-            string strValue2 = null;
+            string retriesValue = null;
+            string delayValue = null;
             // By default there are 25 attempts 15 seconds apart, so up to 24 × 15 = 360 seconds of
             // sleeping before giving up.
             uint retries = 24;
@@ -73,21 +72,21 @@ namespace Dazzle.Model.Authentication
                 {
                     if (key != null)
                     {
-                        strValue = (string)key.GetValue("AuthManagerCreateConnectionRetries", null);
-                        if (strValue != null)
+                        retriesValue = (string)key.GetValue("AuthManagerCreateConnectionRetries", null);
+                        if (retriesValue != null)
                         {
                             // A value that is not a valid number throws here; the catch below
                             // keeps whatever was read before the failure.
-                            retries = uint.Parse(strValue);
+                            retries = uint.Parse(retriesValue);
                         }
 
                         // With zero retries no sleep ever happens, so the delay value is not read.
                         if (retries != 0)
                         {
-                            strValue2 = (string)key.GetValue("AuthManagerCreateConnectionRetryDelaySeconds", null);
-                            if (strValue2 != null)
+                            delayValue = (string)key.GetValue("AuthManagerCreateConnectionRetryDelaySeconds", null);
+                            if (delayValue != null)
                             {
-                                delayInSeconds = uint.Parse(strValue2);
+                                delayInSeconds = uint.Parse(delayValue);
                             }
                         }
                     }
